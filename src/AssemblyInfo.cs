@@ -4,7 +4,9 @@ using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
+using Grasshopper;
 using Grasshopper.Kernel;
+using RhinoCodePlatform.GH;
 
 namespace RhinoCodePlatform.Rhino3D.Projects.Plugin.GH
 {
@@ -90,5 +92,23 @@ namespace RhinoCodePlatform.Rhino3D.Projects.Plugin.GH
     /// Gets the icon of the gh library.
     /// </summary>
     public override Bitmap AssemblyIcon { get; } = PluginIcon;
+  }
+
+  /// <summary>
+  /// Loads before the components: registers the category icon, makes and releases the scripts.
+  /// </summary>
+  public sealed class ProjectComponentPlugin : GH_AssemblyPriority
+  {
+    public override GH_LoadingInstruction PriorityLoad()
+    {
+      if (AssemblyInfo.PluginCategoryIcon != null)
+        Instances.ComponentServer.AddCategoryIcon("CNC", AssemblyInfo.PluginCategoryIcon);
+      return GH_LoadingInstruction.Proceed;
+    }
+
+    public static bool TryCreateScript(GH_Component component, string scriptData, out object script) =>
+      Script.TryCreate(component, scriptData, out script);
+
+    public static void DisposeScript(GH_Component component, object script) => (script as Script)?.Dispose(component);
   }
 }

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Attributes;
 using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using RhinoCodePlatform.GH;
 
@@ -115,7 +113,7 @@ namespace RhinoCodePlatform.Rhino3D.Projects.Plugin.GH
     {
       // Dispose the script before the base removal so it is released while the component still
       // belongs to the document.
-      ProjectComponentPlugin.DisposeScript(typeof(ProjectComponentPlugin), this, m_script);
+      ProjectComponentPlugin.DisposeScript(this, m_script);
       base.RemovedFromDocument(document);
     }
 

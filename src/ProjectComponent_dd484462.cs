@@ -81,7 +81,7 @@ namespace RhinoCodePlatform.Rhino3D.Projects.Plugin.GH
     {
       // Releases the embedded script before the base removal runs, so the script is not kept alive
       // after the node leaves the document.
-      DisposeScript(typeof(ProjectComponentPlugin), this, m_script);
+      ProjectComponentPlugin.DisposeScript(this, m_script);
       base.RemovedFromDocument(document);
     }
 

@@ -49,7 +49,7 @@ namespace RhinoCodePlatform.Rhino3D.Projects.Plugin.GH
     {
       base.AppendAdditionalComponentMenuItems(menu);
       // Base menu items come first, then the script adds its own below them.
-      m_script?.AppendAdditionalMenuItems(this, menu);
+      m_script?.AppendAdditionalMenuItems(menu, this);
     }
 
     /// <inheritdoc/>
