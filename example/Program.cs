@@ -13,12 +13,12 @@ static class Program
   static void Main(string[] args)
   {
     var types = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CNC.Components.gha")).GetTypes();
-    var info = (GH_AssemblyInfo)Activator.CreateInstance(types.Single(t => t.IsSubclassOf(typeof(GH_AssemblyInfo))));
+    T[] Create<T>() => types.Where(t => !t.IsAbstract && t.IsSubclassOf(typeof(T))).Select(t => (T)Activator.CreateInstance(t)).ToArray();
+    var info = Create<GH_AssemblyInfo>()[0];
     Console.WriteLine($"{info.AssemblyName} {info.AssemblyVersion}: {info.AssemblyDescription}");
-    ((GH_AssemblyPriority)Activator.CreateInstance(types.Single(t => t.IsSubclassOf(typeof(GH_AssemblyPriority))))).PriorityLoad();
-    foreach (var type in types.Where(t => !t.IsAbstract && t.IsSubclassOf(typeof(GH_Component))))
+    Create<GH_AssemblyPriority>()[0].PriorityLoad();
+    foreach (var component in Create<GH_Component>())
     {
-      var component = (GH_Component)Activator.CreateInstance(type);
       Console.WriteLine($"\n{component.Category} > {component.SubCategory} > {component.Name}");
       Console.WriteLine($"  {string.Join(", ", component.Params.Input.Select(p => p.NickName))} -> {string.Join(", ", component.Params.Output.Select(p => p.NickName))}");
       if (args.Length > 0 && args[0] == component.NickName)

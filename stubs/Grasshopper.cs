@@ -1,5 +1,4 @@
-// Stand-in for Grasshopper, the host that loads this plug-in: only the types and members that the
-// plug-in, its scripts, the example and the tests call. Data really flows from sources to inputs.
+// Stand-in for Grasshopper, the host: only what the plug-in, scripts, example and tests call.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -114,11 +113,12 @@ namespace Grasshopper.Kernel
     public DataTree<object> VolatileData { get; set; } = new DataTree<object>();
     public void AddSource(GH_Param source) => Sources.Add(source);
 
-    internal virtual void CollectData()
+    internal virtual IEnumerable<object> Data => SourceCount > 0 ? Sources.SelectMany(s => s.VolatileData.AllData()) : PersistentData;
+
+    internal void CollectData()
     {
       VolatileData = new DataTree<object>();
-      foreach (var data in SourceCount > 0 ? Sources.SelectMany(s => s.VolatileData.AllData()) : PersistentData)
-        VolatileData.Add(data, new GH_Path(0));
+      foreach (var data in Data) VolatileData.Add(data, new GH_Path(0));
     }
   }
 
@@ -134,14 +134,12 @@ namespace Grasshopper.Kernel
     {
       Name = name;
       NickName = nickname;
-      Description = description;
       Category = category;
       SubCategory = subCategory;
       RegisterInputParams(new GH_InputParamManager());
       RegisterOutputParams(new GH_OutputParamManager());
     }
 
-    public string Description { get; }
     public string Category { get; }
     public string SubCategory { get; }
     public GH_ComponentParamServer Params { get; } = new GH_ComponentParamServer();
@@ -173,18 +171,16 @@ namespace Grasshopper.Kernel
     List<GH_ScheduleDelegate> m_scheduled = new List<GH_ScheduleDelegate>();
     public List<GH_DocumentObject> Objects { get; } = new List<GH_DocumentObject>();
 
-    public bool AddObject(GH_DocumentObject obj, bool update)
+    public void AddObject(GH_DocumentObject obj, bool update)
     {
       obj.m_document = this;
       Objects.Add(obj);
-      return true;
     }
 
     public void RemoveObject(GH_DocumentObject obj)
     {
       Objects.Remove(obj);
       obj.RemovedFromDocument(this);
-      obj.m_document = null;
     }
 
     public void ScheduleSolution(int delay, GH_ScheduleDelegate callback) => m_scheduled.Add(callback);
@@ -224,12 +220,7 @@ namespace Grasshopper.Kernel.Special
     int m_selected;
     public List<GH_ValueListItem> ListItems { get; } = new List<GH_ValueListItem>();
     public void SelectItem(int index) => m_selected = index;
-
-    internal override void CollectData()
-    {
-      VolatileData = new DataTree<object>();
-      VolatileData.Add(ListItems[m_selected].Expression.Trim('"'), new GH_Path(0));
-    }
+    internal override IEnumerable<object> Data => new[] { ListItems[m_selected].Expression.Trim('"') };
   }
 }
 

@@ -1,5 +1,5 @@
-// Stand-in for Rhino's scripting platform: compiles a component's embedded C# script with CodeDom,
-// makes the component's inputs and outputs from its RunScript method and runs it at each solution.
+// Stand-in for Rhino's scripting platform: compiles a component's script with CodeDom, makes the
+// inputs and outputs from its RunScript and runs it at each solution.
 using System;
 using System.CodeDom.Compiler;
 using System.Collections;
@@ -26,7 +26,7 @@ namespace RhinoCodePlatform.GH
     {
       m_instance = (GH_ScriptInstance)Activator.CreateInstance(type);
       m_instance.Component = owner;
-      m_run = type.GetMethod("RunScript", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+      m_run = type.GetMethod("RunScript", BindingFlags.Instance | BindingFlags.NonPublic);
       foreach (var p in m_run.GetParameters())
         (p.ParameterType.IsByRef ? owner.Params.Output : owner.Params.Input).Add(new GH_Param { NickName = p.Name });
     }
@@ -114,10 +114,9 @@ namespace RhinoCodePlatform.GH
     public void BeforeSolve(GH_Component owner) { }
     public void AfterSolve(GH_Component owner) { }
 
-    // Releases the script; the component keeps no data of it.
+    // The component keeps no data of a released script.
     public void Dispose(GH_Component owner)
     {
-      m_instance.Component = null;
       owner.Params.Output.ForEach(p => p.VolatileData = new DataTree<object>());
     }
   }
